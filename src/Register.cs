@@ -286,7 +286,7 @@ namespace HurricaneView
 
       RefreshArmInfo();
 
-      label_version.Text = string.Format("Version {0}",Globals.ProgramBuild);
+      label_version.Text = string.Format("Version {0}",Globals.ProgramRevision);
     }
 
     private void RefreshArmInfo()

@@ -210,7 +210,7 @@ namespace HurricaneView
                     pictureBox.Image = ImageHandler.LoadImageFile(ImageLoopNames[ImageLoopIndex]);
 
                 if ((Globals.Settings.LoopStyle == Globals.LoopStyle.Rock && ImageLoopIndex == 0) ||
-                    (Globals.Settings.LoopStyle == Globals.LoopStyle.Cycle && ImageLoopIndex == ImageLoopNames.Count-1))
+                    (Globals.Settings.LoopStyle == Globals.LoopStyle.Loop && ImageLoopIndex == ImageLoopNames.Count-1))
                 {
                     if (Globals.Settings.LoopPause > 0)
                     {
@@ -233,9 +233,9 @@ namespace HurricaneView
                 }
                 
                 //after each play, increment the index to the next picture.
-                if (Globals.Settings.LoopStyle == Globals.LoopStyle.Cycle)
+                if (Globals.Settings.LoopStyle == Globals.LoopStyle.Loop)
                 {
-                    // Cycle wraps after the last image. With 4 images the order is 0,1,2,3,0...
+                    // Loop wraps after the last image. With 4 images the order is 0,1,2,3,0...
                     // and the pause follows frame 3.
                     ImageLoopIndex = (++ImageLoopIndex) % ImageLoopNames.Count;
                 }
