@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -43,8 +44,8 @@ namespace HurricaneView
 
         internal static string ImageFolder(ImageStyle style)
         {
-            // One folder per style, with a trailing backslash so file names can be appended.
-            return AppDataFolder + ImageStyleKeys[(int)style] + "\\";
+            // One folder per style, with a trailing separator so file names can be appended.
+            return AppDataFolder + ImageStyleKeys[(int)style] + Path.DirectorySeparatorChar;
         }
 
         public static string[] FakeStormTags = { "volcano", "eruption", "(test)", "not active", "storm floater" }; 
@@ -75,11 +76,11 @@ namespace HurricaneView
         public static AssemblyProductAttribute _ProgramName = (AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute));
 
         /// <summary>
-        /// Ends with a backslash, so callers append names directly. Depends on the assembly
+        /// Ends with a separator, so callers append names directly. Depends on the assembly
         /// carrying Company and Product attributes. Without them, type initialization of Globals
         /// throws.
         /// </summary>
-        public static string AppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\" + _Company.Company + @"\" + _ProgramName.Product + @"\";
+        public static string AppDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Path.DirectorySeparatorChar + _Company.Company + Path.DirectorySeparatorChar + _ProgramName.Product + Path.DirectorySeparatorChar;
     
         public static string SettingsFile = AppDataFolder + @"\Settings.xml";
 

@@ -45,6 +45,8 @@ namespace HurricaneView
 
                 // Create the image with the stream
                 image = Image.FromStream(stream);
+                // Frees the connection for the next request.
+                hresp.Close();
             }
             catch (WebException webex)
             {
