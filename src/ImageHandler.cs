@@ -278,7 +278,7 @@ namespace HurricaneView
 
         /// <summary>
         /// Trims every style in Globals.DownloadStyles, not one style. Deletes from the front of
-        /// the GetFiles result and keeps the last FilesToLeave entries. With stamp names, name
+        /// the files in name order and keeps the last FilesToLeave entries. With stamp names, name
         /// order is time order. For example, 100 files and a LoopSize of 96 delete the first 4.
         /// With FilesToLeave or fewer files nothing is deleted. The "tag*" pattern also matches any
         /// longer tag that starts with this one.
@@ -289,6 +289,7 @@ namespace HurricaneView
             {
                 DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(imagestyle));
                 FileInfo[] images = di.GetFiles(ImageFileTag + "*");
+                Array.Sort(images, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
 
                 for (int i = 0; i < images.Length - FilesToLeave; i++)
                     File.Delete(images[i].FullName);
@@ -315,12 +316,13 @@ namespace HurricaneView
         }
 
         /// <summary>
-        /// Returns the last entry in GetFiles order, or an empty string when no file matches.
+        /// Returns the last entry in name order, or an empty string when no file matches.
         /// </summary>
         public string GetLastImageFile(string ImageFileTag, Globals.ImageStyle style)
         {
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] images = di.GetFiles(ImageFileTag + "*");
+            Array.Sort(images, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
             
             if(images.Length > 0)
                 return Globals.ImageFolder(style) + images[images.Length - 1].Name;
@@ -356,6 +358,7 @@ namespace HurricaneView
             List<Image> images = new List<Image>();
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] dirfiles = di.GetFiles(ImageFileTag + "*");
+            Array.Sort(dirfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
 
             for (int i = 0; i < dirfiles.Length; i++)
             {
@@ -376,6 +379,7 @@ namespace HurricaneView
             List<string> images = new List<string>();
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] dirfiles = di.GetFiles(ImageFileTag + "*");
+            Array.Sort(dirfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
 
             for (int i = 0; i < dirfiles.Length; i++)
                 images.Add(dirfiles[i].FullName);
