@@ -35,40 +35,44 @@ namespace HurricaneView.Tests
         [Fact]
         public void UpdateListsTheStormsAndSavesOnlyNewFrames()
         {
-            Hurricanes form = NewMainWindow();
-            Click(form, "toolStripButton_update");
-
-            Assert.Equal(new[] { "Hurricane Ernesto", "Tropical Storm Florence" }, ((ListBox)form.Controls["listBox_storms"]).Items.Cast<string>());
-            Assert.Equal("Hurricane Ernesto", Globals.Settings.State.ActiveStorm);
-            foreach (Globals.ImageStyle style in Globals.DownloadStyles)
+            using (Hurricanes form = NewMainWindow())
             {
-                Assert.Equal(4, Directory.GetFiles(Globals.ImageFolder(style), "Hurricane Ernesto_*").Length);
-                Assert.Equal(3, Directory.GetFiles(Globals.ImageFolder(style), "Tropical Storm Florence_*").Length);
-            }
-            ProgressBar progress = (ProgressBar)Globals.StatusWindow.Controls["progressBar"];
-            Assert.Equal(progress.Maximum, progress.Value);
+                Click(form, "toolStripButton_update");
 
-            Dictionary<string, System.DateTime> saved = SavedFrames();
-            Click(form, "toolStripButton_update");
-            Assert.Equal(saved, SavedFrames());
+                Assert.Equal(new[] { "Hurricane Ernesto", "Tropical Storm Florence" }, ((ListBox)form.Controls["listBox_storms"]).Items.Cast<string>());
+                Assert.Equal("Hurricane Ernesto", Globals.Settings.State.ActiveStorm);
+                foreach (Globals.ImageStyle style in Globals.DownloadStyles)
+                {
+                    Assert.Equal(4, Directory.GetFiles(Globals.ImageFolder(style), "Hurricane Ernesto_*").Length);
+                    Assert.Equal(3, Directory.GetFiles(Globals.ImageFolder(style), "Tropical Storm Florence_*").Length);
+                }
+                ProgressBar progress = (ProgressBar)Globals.StatusWindow.Controls["progressBar"];
+                Assert.Equal(progress.Maximum, progress.Value);
+
+                Dictionary<string, System.DateTime> saved = SavedFrames();
+                Click(form, "toolStripButton_update");
+                Assert.Equal(saved, SavedFrames());
+            }
         }
 
         [Fact]
         public void SelectingAStormSetsTheTileTagAndShowsItsMap()
         {
-            Hurricanes form = NewMainWindow();
-            Globals.Settings.ShowStatus = false;
-            Click(form, "toolStripButton_update");
-            ListBox storms = (ListBox)form.Controls["listBox_storms"];
-            PictureBox map = (PictureBox)form.Controls["pictureBox_map"];
+            using (Hurricanes form = NewMainWindow())
+            {
+                Globals.Settings.ShowStatus = false;
+                Click(form, "toolStripButton_update");
+                ListBox storms = (ListBox)form.Controls["listBox_storms"];
+                PictureBox map = (PictureBox)form.Controls["pictureBox_map"];
 
-            storms.SelectedIndex = 1;
-            Assert.Equal("Tropical Storm Florence", Globals.Settings.State.SelectedImageFilenameTag);
-            Assert.Equal(Color.LightCyan.ToArgb(), ((Bitmap)map.Image).GetPixel(1, 1).ToArgb());
+                storms.SelectedIndex = 1;
+                Assert.Equal("Tropical Storm Florence", Globals.Settings.State.SelectedImageFilenameTag);
+                Assert.Equal(Color.LightCyan.ToArgb(), ((Bitmap)map.Image).GetPixel(1, 1).ToArgb());
 
-            storms.SelectedIndex = storms.Items.Add("Floater 9");
-            Assert.Equal("Floater 9", Globals.Settings.State.SelectedImageFilenameTag);
-            Assert.Null(map.Image);
+                storms.SelectedIndex = storms.Items.Add("Floater 9");
+                Assert.Equal("Floater 9", Globals.Settings.State.SelectedImageFilenameTag);
+                Assert.Null(map.Image);
+            }
         }
 
         [Theory]
@@ -88,15 +92,17 @@ namespace HurricaneView.Tests
                 }
             }
 
-            Thumbnail tile = new Thumbnail();
-            PictureBox picture = (PictureBox)tile.Controls["pictureBox"];
-            Timer timer = (Timer)typeof(Thumbnail).GetField("timer_loop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tile);
-            MethodInfo tick = typeof(Thumbnail).GetMethod("timer_loop_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (int frame in order)
+            using (Thumbnail tile = new Thumbnail())
             {
-                tick.Invoke(tile, new object[] { null, null });
-                Assert.InRange(((Bitmap)picture.Image).GetPixel(4, 4).R, frame * 60 - 8, frame * 60 + 8);
-                Assert.Equal(frame == pauseFrame ? Globals.Settings.LoopPause : 1000 / Globals.Settings.LoopSpeed, timer.Interval);
+                PictureBox picture = (PictureBox)tile.Controls["pictureBox"];
+                Timer timer = (Timer)typeof(Thumbnail).GetField("timer_loop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tile);
+                MethodInfo tick = typeof(Thumbnail).GetMethod("timer_loop_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (int frame in order)
+                {
+                    tick.Invoke(tile, new object[] { null, null });
+                    Assert.InRange(((Bitmap)picture.Image).GetPixel(4, 4).R, frame * 60 - 8, frame * 60 + 8);
+                    Assert.Equal(frame == pauseFrame ? Globals.Settings.LoopPause : 1000 / Globals.Settings.LoopSpeed, timer.Interval);
+                }
             }
         }
 

@@ -7,15 +7,16 @@ namespace HurricaneView.Tests
         [Fact]
         public void AKeyIsRefusedAndTheCopyStaysUnlicensed()
         {
-            Globals.MainForm = new Hurricanes();
+            using (Globals.MainForm = new Hurricanes())
+            {
+                char[] result = new char[256];
+                Assert.NotEqual(0, NetworkHandler.InstallKey("Test User".ToCharArray(), "ABCD-1234".ToCharArray(), result));
 
-            char[] result = new char[256];
-            Assert.NotEqual(0, NetworkHandler.InstallKey("Test User".ToCharArray(), "ABCD-1234".ToCharArray(), result));
-
-            Assert.True(NetworkHandler.CheckNetworkStatus());
-            Assert.Equal("DEFAULT", Globals.ArmStatus.Split('|')[3]);
-            Assert.Equal("10", Globals.ArmStatus.Split('|')[1]);
-            Assert.Equal("Connected", Globals.MainForm.toolStripStatusLabel_network.Text);
+                Assert.True(NetworkHandler.CheckNetworkStatus());
+                Assert.Equal("DEFAULT", Globals.ArmStatus.Split('|')[3]);
+                Assert.Equal("10", Globals.ArmStatus.Split('|')[1]);
+                Assert.Equal("Connected", Globals.MainForm.toolStripStatusLabel_network.Text);
+            }
         }
     }
 }
