@@ -277,6 +277,14 @@ namespace HurricaneView
         }
 
         /// <summary>
+        /// Orders files by name, as Windows lists them; Mono's GetFiles keeps no order.
+        /// </summary>
+        private static int ByName(FileInfo a, FileInfo b)
+        {
+            return string.CompareOrdinal(a.Name, b.Name);
+        }
+
+        /// <summary>
         /// Trims every style in Globals.DownloadStyles, not one style. Deletes from the front of
         /// the files in name order and keeps the last FilesToLeave entries. With stamp names, name
         /// order is time order. For example, 100 files and a LoopSize of 96 delete the first 4.
@@ -289,7 +297,7 @@ namespace HurricaneView
             {
                 DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(imagestyle));
                 FileInfo[] images = di.GetFiles(ImageFileTag + "*");
-                Array.Sort(images, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
+                Array.Sort(images, ByName);
 
                 for (int i = 0; i < images.Length - FilesToLeave; i++)
                     File.Delete(images[i].FullName);
@@ -322,7 +330,7 @@ namespace HurricaneView
         {
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] images = di.GetFiles(ImageFileTag + "*");
-            Array.Sort(images, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
+            Array.Sort(images, ByName);
             
             if(images.Length > 0)
                 return Globals.ImageFolder(style) + images[images.Length - 1].Name;
@@ -358,7 +366,7 @@ namespace HurricaneView
             List<Image> images = new List<Image>();
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] dirfiles = di.GetFiles(ImageFileTag + "*");
-            Array.Sort(dirfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
+            Array.Sort(dirfiles, ByName);
 
             for (int i = 0; i < dirfiles.Length; i++)
             {
@@ -379,7 +387,7 @@ namespace HurricaneView
             List<string> images = new List<string>();
             DirectoryInfo di = new DirectoryInfo(Globals.ImageFolder(style));
             FileInfo[] dirfiles = di.GetFiles(ImageFileTag + "*");
-            Array.Sort(dirfiles, (a, b) => string.CompareOrdinal(a.Name, b.Name)); // name order, as Windows lists them
+            Array.Sort(dirfiles, ByName);
 
             for (int i = 0; i < dirfiles.Length; i++)
                 images.Add(dirfiles[i].FullName);
