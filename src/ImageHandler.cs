@@ -31,7 +31,6 @@ namespace HurricaneView
             Image image = null;
 
             HttpWebRequest wreq;
-            HttpWebResponse hresp;
 
             try
             {
@@ -39,20 +38,22 @@ namespace HurricaneView
                 wreq = (HttpWebRequest)WebRequest.Create(imagepath);
                 // Limits the wait for GetResponse to 10 seconds.
                 wreq.Timeout = 10000; // ms
-                hresp = (HttpWebResponse)wreq.GetResponse();
+                // Disposing the response frees the connection for the next request, also when the
+                // data is not an image.
+                using (HttpWebResponse hresp = (HttpWebResponse)wreq.GetResponse())
+                {
+                    Stream stream = hresp.GetResponseStream();
 
-                Stream stream = hresp.GetResponseStream();
-
-                // Create the image with the stream
-                image = Image.FromStream(stream);
-                // Frees the connection for the next request.
-                hresp.Close();
+                    // Create the image with the stream
+                    image = Image.FromStream(stream);
+                }
             }
             catch (WebException webex)
             {
                 if (webex.Response != null)
                 {
                     string errorresponse = ((HttpWebResponse) webex.Response).StatusDescription;
+                    webex.Response.Close();
                 }
                 else
                 {
@@ -201,6 +202,7 @@ namespace HurricaneView
                 {
                     LastImagePath = Globals.ImageFolder(style) + basintag + "_" + fname2 + ".jpg";
                     SaveImageAs(image, LastImagePath);
+                    image.Dispose();
 
                     ImageLoadFailed = false;
                     ImageTooltip = string.Format("Last image downloaded at {0}", DateTime.Now.ToString("MM/dd/yyyy hh:mm"));
@@ -239,6 +241,7 @@ namespace HurricaneView
 
                     LastImagePath = Globals.ImageFolder(style) + basintag + "_" + fname2 + ".jpg";
                     SaveImageAs(image, LastImagePath);
+                    image.Dispose();
                 }
             }
 
@@ -268,6 +271,7 @@ namespace HurricaneView
                     string fname2 = fname1.Substring(0, 4) + fname1.Substring(4, 3) + fname1.Substring(8, 2) + fname1.Substring(10, 2);
                     LastImagePath = Globals.ImageFolder(style) + basintag + "_" + fname2 + ".jpg";
                     SaveImageAs(image, LastImagePath);
+                    image.Dispose();
                 }
             }
 
@@ -348,9 +352,9 @@ namespace HurricaneView
             Image loadedimage = null;
             try
             {
-                FileStream fs = new FileStream(ImageFile, FileMode.Open, FileAccess.Read);
-                loadedimage = Image.FromStream((System.IO.Stream)fs);
-                fs.Dispose();
+                // GDI+ reads the stream for as long as the image lives, so it gets a copy of the
+                // bytes; the file itself is closed at once, also when decoding fails.
+                loadedimage = Image.FromStream(new MemoryStream(File.ReadAllBytes(ImageFile)));
             }
             catch { }
 
@@ -358,8 +362,7 @@ namespace HurricaneView
         }
 
         /// <summary>
-        /// Unreadable files are skipped silently, so the list can be shorter than LoopImageCount.
-        /// Its indexes then no longer line up with GetLoopNames.
+        /// An unreadable file gives a null entry, so the indexes line up with GetLoopNames.
         /// </summary>
         public List<Image> GetLoopImages(string ImageFileTag, Globals.ImageStyle style)
         {
@@ -372,11 +375,12 @@ namespace HurricaneView
             {
                 try
                 {
-                    FileStream fs = new FileStream(dirfiles[i].FullName, FileMode.Open, FileAccess.Read);
-                    images.Add(Image.FromStream((System.IO.Stream)fs));
-                    fs.Dispose();
+                    images.Add(Image.FromStream(new MemoryStream(File.ReadAllBytes(dirfiles[i].FullName))));
                 }
-                catch { }
+                catch
+                {
+                    images.Add(null);
+                }
             }
 
             return images;
@@ -399,10 +403,7 @@ namespace HurricaneView
         {
             try
             {
-                FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
-                Image image = Image.FromStream((System.IO.Stream)fs);
-                fs.Dispose();
-                return image;
+                return Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)));
             }
             catch
             {
@@ -431,14 +432,12 @@ namespace HurricaneView
 
             try
             {
-                FileStream fs1 = new FileStream(p1, FileMode.Open, FileAccess.Read);
-                FileStream fs2 = new FileStream(p2, FileMode.Open, FileAccess.Read);
+                using (FileStream fs1 = new FileStream(p1, FileMode.Open, FileAccess.Read))
+                using (FileStream fs2 = new FileStream(p2, FileMode.Open, FileAccess.Read))
                 {
                     // Calculate the hash of the files
                     fileHash1 = md5.ComputeHash(fs1);
                     fileHash2 = md5.ComputeHash(fs2);
-                    fs1.Close();
-                    fs2.Close();
                 }
             }
             catch 
@@ -521,6 +520,7 @@ namespace HurricaneView
             Rectangle recDest = new Rectangle(0, 0, width, height);
 
             gr.DrawImage(Source, recDest, x, y, width, height, GraphicsUnit.Pixel);
+            gr.Dispose();
 
             return bmp;
         }
@@ -546,7 +546,7 @@ namespace HurricaneView
             Graphics grPhoto = Graphics.FromImage(bmPhoto);
             grPhoto.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
-            grPhoto.DrawImage(imgPhoto, new Rectangle(destX, destY, 100, 100), new Rectangle(sourceX, sourceY, sourceWidth, sourceHeight), GraphicsUnit.Pixel);
+            grPhoto.DrawImage(imgPhoto, new Rectangle(destX, destY, Width, Height), new Rectangle(sourceX, sourceY, Width, Height), GraphicsUnit.Pixel);
 
             grPhoto.Dispose();
             return bmPhoto;

@@ -114,9 +114,9 @@ namespace HurricaneView
             Image image = imgHandler.GetImage(feedHost + largeImageLink);
             if (image != null)
             {
-                // Add throws on a storm name already present; GetFeed's catch then stops all
-                // remaining items.
-                PredictionMaps.Add(title, image);
+                // A storm name already present, such as one the channel pass added, gets the newer
+                // map.
+                PredictionMaps[title] = image;
             }
         }
 

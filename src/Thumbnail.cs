@@ -185,6 +185,11 @@ namespace HurricaneView
             {
                 this.label_status.Visible = true;
 
+                // The old frames are released; this tick puts another image in the picture box.
+                foreach (Image image in ImageLoopList)
+                    if (image != null)
+                        image.Dispose();
+
                 if (Globals.Settings.Preload == true)
                 {
                     ImageLoopList = IH.GetLoopImages(this.SelectedImageFilenameTag, Globals.Settings.ImageStyle);
@@ -207,7 +212,13 @@ namespace HurricaneView
                 if (Globals.Settings.Preload == true)
                     pictureBox.Image = (ImageLoopList[ImageLoopIndex] == null) ? pictureBox.ErrorImage : ImageLoopList[ImageLoopIndex];
                 else
+                {
+                    // Each tick loads a new frame, so the one it replaces is released.
+                    Image shown = pictureBox.Image;
                     pictureBox.Image = ImageHandler.LoadImageFile(ImageLoopNames[ImageLoopIndex]);
+                    if (shown != null && shown != pictureBox.ErrorImage)
+                        shown.Dispose();
+                }
 
                 if ((Globals.Settings.LoopStyle == Globals.LoopStyle.Rock && ImageLoopIndex == 0) ||
                     (Globals.Settings.LoopStyle == Globals.LoopStyle.Loop && ImageLoopIndex == ImageLoopNames.Count-1))

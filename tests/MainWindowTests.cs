@@ -32,6 +32,11 @@ namespace HurricaneView.Tests
             return Globals.DownloadStyles.SelectMany(style => Directory.GetFiles(Globals.ImageFolder(style))).ToDictionary(f => f, File.GetLastWriteTimeUtc);
         }
 
+        private static void Tick(Thumbnail tile)
+        {
+            typeof(Thumbnail).GetMethod("timer_loop_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tile, new object[] { null, null });
+        }
+
         [Fact]
         public void UpdateListsTheStormsAndSavesOnlyNewFrames()
         {
@@ -96,13 +101,37 @@ namespace HurricaneView.Tests
             {
                 PictureBox picture = (PictureBox)tile.Controls["pictureBox"];
                 Timer timer = (Timer)typeof(Thumbnail).GetField("timer_loop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tile);
-                MethodInfo tick = typeof(Thumbnail).GetMethod("timer_loop_Tick", BindingFlags.NonPublic | BindingFlags.Instance);
                 foreach (int frame in order)
                 {
-                    tick.Invoke(tile, new object[] { null, null });
+                    Tick(tile);
                     Assert.InRange(((Bitmap)picture.Image).GetPixel(4, 4).R, frame * 60 - 8, frame * 60 + 8);
                     Assert.Equal(frame == pauseFrame ? Globals.Settings.LoopPause : 1000 / Globals.Settings.LoopSpeed, timer.Interval);
                 }
+            }
+        }
+
+        [Fact]
+        public void AnUnreadableFrameShowsTheErrorImageInItsPlace()
+        {
+            Program.LoadSettings();
+            Globals.Settings = new Settings { ManageBuffer = false };
+            Globals.Settings.State.SelectedImageFilenameTag = "Broken loop";
+            string folder = Globals.ImageFolder(Globals.ImageStyle.RGB);
+            File.WriteAllText(folder + "Broken loop_20062451310.jpg", "not an image");
+            for (int i = 1; i < 3; i++)
+            {
+                using (Bitmap frame = new Bitmap(8, 8))
+                    frame.Save(folder + "Broken loop_2006245131" + i + ".jpg", ImageFormat.Jpeg);
+            }
+
+            using (Thumbnail tile = new Thumbnail())
+            {
+                PictureBox picture = (PictureBox)tile.Controls["pictureBox"];
+                Tick(tile);
+                Assert.Same(picture.ErrorImage, picture.Image);
+                Tick(tile);
+                Tick(tile);
+                Assert.Equal(new Size(8, 8), picture.Image.Size);
             }
         }
 
