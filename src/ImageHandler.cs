@@ -349,16 +349,7 @@ namespace HurricaneView
         /// <returns></returns>
         public Image GetLoopImage(string ImageFile)
         {
-            Image loadedimage = null;
-            try
-            {
-                // GDI+ reads the stream for as long as the image lives, so it gets a copy of the
-                // bytes; the file itself is closed at once, also when decoding fails.
-                loadedimage = Image.FromStream(new MemoryStream(File.ReadAllBytes(ImageFile)));
-            }
-            catch { }
-
-            return loadedimage;
+            return LoadImageFile(ImageFile);
         }
 
         /// <summary>
@@ -372,16 +363,7 @@ namespace HurricaneView
             Array.Sort(dirfiles, ByName);
 
             for (int i = 0; i < dirfiles.Length; i++)
-            {
-                try
-                {
-                    images.Add(Image.FromStream(new MemoryStream(File.ReadAllBytes(dirfiles[i].FullName))));
-                }
-                catch
-                {
-                    images.Add(null);
-                }
-            }
+                images.Add(LoadImageFile(dirfiles[i].FullName));
 
             return images;
         }
@@ -399,10 +381,15 @@ namespace HurricaneView
             return images;
         }
 
+        /// <summary>
+        /// Returns null when the file can't be read as an image.
+        /// </summary>
         internal static Image LoadImageFile(string filename)
         {
             try
             {
+                // GDI+ reads the stream for as long as the image lives, so it gets a copy of the
+                // bytes; the file itself is closed at once, also when decoding fails.
                 return Image.FromStream(new MemoryStream(File.ReadAllBytes(filename)));
             }
             catch
