@@ -114,10 +114,9 @@ namespace HurricaneView
         #region MouseOver Events
 
         /// <summary>
-        /// This handler is wired to MouseDoubleClick, so only a left double-click brings back the
-        /// main window.
+        /// Only a left double-click brings back the main window.
         /// </summary>
-        private void pictureBox_MouseClick(object sender, MouseEventArgs e)
+        private void pictureBox_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -378,7 +377,7 @@ namespace HurricaneView
             this.pictureBox.TabStop = false;
             this.pictureBox.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseDown);
             this.pictureBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseMove);
-            this.pictureBox.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseClick);
+            this.pictureBox.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseDoubleClick);
             this.pictureBox.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pictureBox_MouseUp);
             // 
             // contextMenuStrip
