@@ -32,7 +32,7 @@ namespace HurricaneView
         private ToolStripMenuItem closeThumbnailViewToolStripMenuItem;
         private ImageHandler IH = new ImageHandler();
         private Point mouseDown = new Point(0, 0);
-        private Point tempp = new Point();
+        private Point dragLocation = new Point();
         private int ImageLoopIndex = -1;
         private List<Image> ImageLoopList = new List<Image>();
         private List<string> ImageLoopNames = new List<string>();
@@ -132,7 +132,7 @@ namespace HurricaneView
                 mouseDown.X = e.X;
                 mouseDown.Y = e.Y;
                 // Drags start from the form's current location, not from the saved setting.
-                tempp = this.Location;
+                dragLocation = this.Location;
             }
         }
 
@@ -151,9 +151,9 @@ namespace HurricaneView
                 // e.X and e.Y are relative to the picture box, which moves with the form. Their
                 // offset from the grab point is the motion since the last move, so adding it keeps
                 // the grabbed point under the cursor.
-                tempp.X += e.X - mouseDown.X;
-                tempp.Y += e.Y - mouseDown.Y;
-                this.Location = tempp;
+                dragLocation.X += e.X - mouseDown.X;
+                dragLocation.Y += e.Y - mouseDown.Y;
+                this.Location = dragLocation;
             }
         }
         #endregion
