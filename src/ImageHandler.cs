@@ -126,11 +126,11 @@ namespace HurricaneView
             {
                 BaseImage = img;
 
-                DateTime dtstamp20 = System.DateTime.Now.ToUniversalTime();
+                DateTime dtstamp = System.DateTime.Now.ToUniversalTime();
                 // The name is the tag, then the UTC year, the three-digit day of year, and
                 // two-digit hour and minute. For example, day 5 at 07:03 gives "...005" + "07" +
                 // "03". Two downloads in the same minute write to the same path.
-                LastImagePath = Globals.ImageFolder(style) + basintag + "_" + dtstamp20.Year.ToString() + dtstamp20.DayOfYear.ToString("000") + dtstamp20.Hour.ToString("00") + dtstamp20.Minute.ToString("00") + ".jpg";
+                LastImagePath = Globals.ImageFolder(style) + basintag + "_" + dtstamp.Year.ToString() + dtstamp.DayOfYear.ToString("000") + dtstamp.Hour.ToString("00") + dtstamp.Minute.ToString("00") + ".jpg";
                 // Read before the new frame is saved, so the file just written cannot be returned
                 // as the previous one.
                 PrevImagePath = GetLastImageFile(basintag, style);
@@ -170,7 +170,7 @@ namespace HurricaneView
             List<string> existingfiles = GetLoopNames(basintag, style);
 
             // Get all available images to BaseImage
-            ImageLoadFailed = true; // Deafult to this mode unless a file can be dowloaded
+            ImageLoadFailed = true; // Default to this mode unless a file can be downloaded
 
             foreach (string ipath in ImagePaths)
             {
